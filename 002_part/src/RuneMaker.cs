@@ -1,0 +1,36 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class RuneMaker : MonoBehaviour
+{
+
+    public Sprite[] runes;
+    public GameObject rune;
+    public string inscription;
+
+    // Use this for initialization
+    void Start()
+    {
+        if (inscription != string.Empty)
+        {
+            inscription = inscription.ToUpper();
+
+            char[] runicCharacters = inscription.ToCharArray();
+
+            foreach (var item in runicCharacters)
+            {
+                int pos = item;
+                pos -= 65;
+
+                GameObject Runes = Instantiate(rune, transform) as GameObject;
+                Runes.transform.localScale = Vector3.one;
+                Runes.GetComponent<Image>().sprite = runes[pos];
+            }
+
+            Destroy(this);
+        }
+
+        // Just in case
+        Destroy(this);
+    }
+}
