@@ -110,8 +110,9 @@ public partial class PERSONAGEM
 
                 if (tutorialScene == true)
                 {
-                    tutoState = 8;
-                    newTutoState = 1;
+                    // The guide plays first; when it has flown off, the prompts start from 1.
+                    if (newTutoState == 0)
+                        tutoState = 1;
                     if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
                         GameObject.Find("MarcaDorA").GetComponent<Renderer>().enabled = true;
                 }
@@ -717,6 +718,7 @@ public partial class PERSONAGEM
                         // applied before state 8 takes over.
                         yield return null;
                         tutoState = 8;
+                        newTutoState = 1;
                         timerTransition = 3;
                         transition = 0;
                     }
