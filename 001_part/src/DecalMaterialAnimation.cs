@@ -125,11 +125,13 @@ public class DecalMaterialAnimation : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// In sphere mode this reapplies the last animated values, not the Start ones. Cube mode
-	/// restores the Start offsets and scales.
+	/// Puts the Start offsets and scales back.
 	/// </summary>
 	public void TurnOff () {
 		if(SphereAnimation){
+			ScaleSphere = 30.3f;
+			OffsetSphere = -14.85f;
+			
 			GetComponent<Renderer>().materials[0].SetTextureOffset("_DecalTex", new Vector2(OffsetSphere,OffsetSphere));
 			GetComponent<Renderer>().materials[0].SetTextureScale("_DecalTex", new Vector2(ScaleSphere,ScaleSphere));
 		}

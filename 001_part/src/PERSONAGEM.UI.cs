@@ -384,15 +384,14 @@ public partial class PERSONAGEM
 
         Color[] texPlayerCp = mapa.GetPixels();
         bool vazio = true;
-        // The last pixel is never checked, as both loops stop at Length - 1.
-        for (int i = 0; i < texPlayerCp.Length - 1; i++)
+        for (int i = 0; i < texPlayerCp.Length; i++)
             if (texPlayerCp[i].r > 0.5f)
                 vazio = false;
 
         if (!vazio)
         {
             Color[] mapPersonagem = tex.GetPixels();
-            for (int i = 0; i < texPlayerCp.Length - 1; i++)
+            for (int i = 0; i < texPlayerCp.Length; i++)
                 if (texPlayerCp[i].r > 0.5f && mapPersonagem[i].r > 0.5f)
                     return true;
         }

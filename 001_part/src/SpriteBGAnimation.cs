@@ -17,20 +17,17 @@ public class SpriteBGAnimation : MonoBehaviour {
 	private float tmpImagem;
 	
 	public void Start () {
-		// The object starts inactive, and Update runs only once something reactivates it. Needs
-		// two child GUITextures and at least two images.
-		gameObject.SetActive(false);
+		// Needs two child GUITextures and at least two images, sorted before the first two are
+		// shown; contador holds the index that second shows.
+		OrganizarArray(imagens);
 		first = GetComponentsInChildren<GUITexture>()[0];
 		second = GetComponentsInChildren<GUITexture>()[1];
 		
 		first.texture = imagens[0];
 		second.texture = imagens[1];
+		contador = 1;
 		
 		tmpImagem = tempoImagem;
-		
-		// Sorting happens after the first two textures are assigned, so those come from the
-		// unsorted order.
-		OrganizarArray(imagens);
 		
 	}
 

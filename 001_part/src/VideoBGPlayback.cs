@@ -24,8 +24,6 @@ public class VideoBGPlayback : MonoBehaviour
     
     public virtual void Start()
     {
-        // Deactivates the object, so Update does not run until something enables it again.
-        gameObject.SetActive(false);
         // On Android and iOS the whole object is removed, not just hidden.
         if((Application.platform == RuntimePlatform.Android) || (Application.platform == RuntimePlatform.IPhonePlayer))
             GameObject.Destroy(gameObject);

@@ -37,7 +37,14 @@ public class Player
         Engine.Reset();
         Engine.Output = output.WriteLine;
         Scenes.Register();
+        Load(scene);
+    }
+
+    /// <summary>Loads a scene and shows its first frame, before any input reaches it.</summary>
+    static void Load(int scene)
+    {
         Engine.LoadScene(scene);
+        Engine.Step();
     }
 
     /// <summary>Runs one command; false once the game has quit.</summary>
@@ -59,7 +66,7 @@ public class Player
             case "frames": Frames(int.Parse(words[1])); break;
             case "scene":
                 int index;
-                Engine.LoadScene(int.TryParse(rest, out index) ? index : Array.IndexOf(Engine.Scenes, rest));
+                Load(int.TryParse(rest, out index) ? index : Array.IndexOf(Engine.Scenes, rest));
                 break;
             case "mouse": Engine.Pointer(Num(words[1]), Num(words[2])); break;
             case "click": Engine.Click(int.Parse(words[1])); break;

@@ -121,6 +121,7 @@ public static class Scenes
         var distance = With<AudioSource>(new GameObject("Distancia Caixa Final Fase"));
         distance.volume = 0.45f;
         distance.Play();
+        With<SoundFadeOut>(distance.gameObject);
         With<CanvasSceneButtons>(new GameObject("Canvas"));
         var progress = With<StageProgress>(new GameObject("StageProgress"));
         progress.border = With<Animator>(Prefab("border")).gameObject;
