@@ -195,8 +195,9 @@ public partial class PERSONAGEM
 
                     if (Input.GetKeyDown(bEsquerda) || Input.GetMouseButtonDown(0))
                     {
-                        newFinalPos.x = Camera.main.ScreenToWorldPoint(Input.mousePosition).x;
-                        newFinalPos.y = Camera.main.ScreenToWorldPoint(Input.mousePosition).y;
+                        // The tap is in screen pixels, as POStDtest is.
+                        newFinalPos.x = Input.mousePosition.x;
+                        newFinalPos.y = Input.mousePosition.y;
                         newInitialPos = POStDtest;
                         startTime = Time.time;
                         moveDuration = Vector3.Distance(newInitialPos, newFinalPos) / moveSpeed;
