@@ -81,7 +81,10 @@ public class EffectsTests
         Assert.Equal(new Vector2(0.5f, 0), c.GetTextureOffset("_DecalTex"));
 
         side.TurnOff();
+        sphere.TurnOff();
         Assert.Equal(new Vector2(2, 0), c.GetTextureOffset("_DecalTex"));
+        Assert.Equal(new Vector2(-14.85f, -14.85f), s.GetTextureOffset("_DecalTex"));
+        Assert.Equal(new Vector2(30.3f, 30.3f), s.GetTextureScale("_DecalTex"));
 
         sphere.NoTexture();
         Assert.Null(s.GetTexture("_DecalTex"));

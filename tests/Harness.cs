@@ -16,6 +16,8 @@ public class Run
     public Run(int scene)
     {
         Fresh();
+        // The game's hosts lead to a closed port here, unless a test starts the server stand-in.
+        System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:" + ClosedPort);
         player = new Player(Out);
         player.Start(scene);
     }
@@ -25,6 +27,16 @@ public class Run
     {
         foreach (var l in lines) player.Run(l);
         return this;
+    }
+
+    public static readonly int ClosedPort = FreePort();
+    public static int FreePort()
+    {
+        var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
     }
 
     public static T Get<T>(string name) { return GameObject.Find(name).GetComponent<T>(); }

@@ -35,6 +35,7 @@ public static class Scenes
         var button = new GameObject("Button");
         With<Image>(button).enabled = false;
         With<PasswordManager>(button);
+        With<CanvasSceneButtons>(new GameObject("Canvas"));
     }
 
     static void Menu()
@@ -52,7 +53,7 @@ public static class Scenes
         With<MeshRenderer>(Child(soul, "Quad"));
         foreach (var x in new[] { 46f, 54f })
         {
-            var demo = With<PERSONAGEM1>(new GameObject("PERSONAGEM1"));
+            var demo = With<PERSONAGEM1>(new GameObject(x < 50 ? "PERSONAGEM1" : "PERSONAGEM1 (1)"));
             demo.transform.position = new Vector3(x, 1.5f, 0);
             demo.tex = Blank("soul", 16, 16);
             demo.part = Particles("partIn", EmissionCurveAnimation.Type.In);

@@ -150,7 +150,8 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public float volume = 1;
+        float level = 1;
+        public float volume { get { return level; } set { level = Mathf.Clamp01(value); } }
         public bool isPlaying;
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
