@@ -13,11 +13,11 @@ public class Run
     public readonly StringWriter Out = new StringWriter();
     readonly Player player;
 
-    public Run(int scene)
+    /// <summary>The game's hosts lead to the server stand-in on serverPort, or to a closed port.</summary>
+    public Run(int scene, int serverPort = 0)
     {
         Fresh();
-        // The game's hosts lead to a closed port here, unless a test starts the server stand-in.
-        System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:" + ClosedPort);
+        System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:" + (serverPort == 0 ? ClosedPort : serverPort));
         player = new Player(Out);
         player.Start(scene);
     }
