@@ -227,7 +227,7 @@ namespace UnityEngine
         public static Action<string> Output = Console.WriteLine;
         public static RuntimePlatform Platform = RuntimePlatform.WindowsPlayer;
         public static bool QuitRequested;
-        public static int FrameCount { get; private set; }
+        static int FrameCount;
         /// <summary>The textures drawn by the last OnGUI pass.</summary>
         public static IList<Texture> Drawn { get { return drawn; } }
 

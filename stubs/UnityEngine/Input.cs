@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Backspace = 8, Escape = 27, Period = 46, W = 119, UpArrow = 273, JoystickButton5 = 335, JoystickButton9 = 339 }
+    public enum KeyCode { None = 0, Backspace = 8, Escape = 27, Period = 46, JoystickButton5 = 335, JoystickButton9 = 339 }
 
     public struct Touch { public Vector2 position; }
 
@@ -75,8 +75,6 @@ namespace UnityEngine
                 case KeyCode.Backspace: return "backspace";
                 case KeyCode.Escape: return "escape";
                 case KeyCode.Period: return ".";
-                case KeyCode.W: return "w";
-                case KeyCode.UpArrow: return "up";
                 case KeyCode.JoystickButton5: return "joystick button 5";
                 case KeyCode.JoystickButton9: return "joystick button 9";
             }

@@ -82,7 +82,6 @@ namespace UnityEngine
         T Get<T>(string key) { object v; return props.TryGetValue(key, out v) ? (T)v : default(T); }
         public Texture GetTexture(string name) { return Get<Texture>(name); }
         public void SetTexture(string name, Texture value) { props[name] = value; }
-        public Color GetColor(string name) { return Get<Color>(name); }
         public void SetColor(string name, Color value) { props[name] = value; }
         public float GetFloat(string name) { return Get<float>(name); }
         public void SetFloat(string name, float value) { props[name] = value; }
@@ -116,11 +115,6 @@ namespace UnityEngine
         }
         public int subMeshCount { get { return submeshes.Count; } }
         public int[] GetTriangles(int submesh) { return submeshes[submesh]; }
-        public void SetTriangles(int[] tris, int submesh)
-        {
-            while (submeshes.Count <= submesh) submeshes.Add(new int[0]);
-            submeshes[submesh] = tris;
-        }
     }
 
     public class MeshFilter : Component
