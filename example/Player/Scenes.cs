@@ -51,13 +51,14 @@ public static class Scenes
         With<ParticleSystem>(Child(soul, "P_Alma"));
         With<MeshRenderer>(soul.Find("P_Alma").gameObject);
         With<MeshRenderer>(Child(soul, "Quad"));
+        Transform partIn = Particles("partIn", EmissionCurveAnimation.Type.In), partOut = Particles("partOut", EmissionCurveAnimation.Type.Out);
         foreach (var x in new[] { 46f, 54f })
         {
             var demo = With<PERSONAGEM1>(new GameObject(x < 50 ? "PERSONAGEM1" : "PERSONAGEM1 (1)"));
             demo.transform.position = new Vector3(x, 1.5f, 0);
             demo.tex = Blank("soul", 16, 16);
-            demo.part = Particles("partIn", EmissionCurveAnimation.Type.In);
-            demo.partOut = Particles("partOut", EmissionCurveAnimation.Type.Out);
+            demo.part = partIn;
+            demo.partOut = partOut;
             demo.soul = soul;
         }
         With<ButtonsContent>(new GameObject("ButtonsContent"));

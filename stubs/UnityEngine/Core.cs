@@ -257,7 +257,7 @@ namespace UnityEngine
         public static void LoadScene(int index)
         {
             foreach (var o in objects.Where(o => o.transform.parent == null).ToArray()) DestroyNow(o);
-            objects.Clear(); routines.Clear(); invokes.Clear(); destroys.Clear();
+            objects.Clear(); routines.Clear(); invokes.Clear(); destroys.Clear(); awoken.Clear(); started.Clear();
             sceneIndex = index;
             Time.timeSinceLevelLoad = 0;
             Output("Scene " + index + " " + Scenes[index] + " loaded");
