@@ -191,9 +191,17 @@ public class StageTests
         Until(() => Caixa.position.y > 0.6f);
         Until(() => PERSONAGEM.tutoTarget == null);
         Assert.Equal("box", Caixa.GetComponent<Renderer>().materials[0].GetTexture("_Diffuse").name);
-        Until(() => P.tutoState == 8 && P.transition == 1);
+        Until(() => P.tutoState == 8);
+        r.Do("frames 2");
+        Assert.Equal(1, P.transition);
         r.Do("frames 5", "gui");
         Assert.Contains("gui: tuto 2", r.Out.ToString());
+        // After a death the guide does not play again: the prompts start at once.
+        r.Do("mouse 512 570", "wait 4");
+        Until(() => P.transition == 1);
+        r.Do("frames 5");
+        Assert.Equal(8, P.tutoState);
+        Assert.Null(PERSONAGEM.tutoTarget);
         var box = Camera.main.WorldToScreenPoint(Caixa.position);
         Possess(r, "mouse " + (int)box.x + " " + (int)box.y).Do("frames 20", "gui");
         Assert.Contains("gui: tuto 4", r.Out.ToString());

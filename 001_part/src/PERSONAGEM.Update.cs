@@ -100,7 +100,6 @@ public partial class PERSONAGEM
                 lsTran.localScale = Vector3.one * 0.5f;
                 lsTran = liveSoul.transform.Find("P_Circle");
                 lsTran.localScale = Vector3.one * 0.35f;
-                dead = false;
                 transition = 1;
                 timerTransition = 0;
                 restartFade = false;
@@ -110,12 +109,19 @@ public partial class PERSONAGEM
 
                 if (tutorialScene == true)
                 {
-                    // The guide plays first; when it has flown off, the prompts start from 1.
-                    if (newTutoState == 0)
+                    // The guide plays on the first entry only. When it has flown off (play has
+                    // begun, so tempo is set) and after a death, the prompts start from 1.
+                    if (dead == false && tempo == 0)
                         tutoState = 1;
+                    else
+                    {
+                        tutoState = 8;
+                        newTutoState = 1;
+                    }
                     if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
                         GameObject.Find("MarcaDorA").GetComponent<Renderer>().enabled = true;
                 }
+                dead = false;
 
                 Cursor.lockState = CursorLockMode.None;
                 currMousePos = Input.mousePosition;
@@ -718,7 +724,6 @@ public partial class PERSONAGEM
                         // applied before state 8 takes over.
                         yield return null;
                         tutoState = 8;
-                        newTutoState = 1;
                         timerTransition = 3;
                         transition = 0;
                     }
