@@ -217,7 +217,7 @@ public class StageTests
     [Fact]
     public void J13_PhoneControls_TapPossessesAndButtonsMoveAndJump()
     {
-        var r = new Run(3).Do("platform Android", "scene 3", "wait 2.2", "touch 461 160", "frames 1", "release touch", "wait 8");
+        var r = new Run(3).Do("platform Android", "scene 3", "wait 2.2", "touch 461 160", "frames 1", "release touch", "wait 0.3");
         Assert.Equal(Caixa, PERSONAGEM.target);
         r.Do("touch 150 76", "wait 1", "release touch");
         Assert.True(Caixa.position.x > 49.3f);
@@ -225,6 +225,10 @@ public class StageTests
         Assert.True(Caixa.position.x < 49.3f);
         r.Do("touch 930 76", "frames 1", "release touch");
         Assert.Equal(5, Caixa.GetComponent<Rigidbody>().velocity.y);
+        // A tap away from the box: the soul leaves it and glides to the tap.
+        r.Do("touch 700 300", "frames 1", "release touch", "wait 0.5");
+        Assert.Null(PERSONAGEM.target);
+        Assert.Equal(Camera.main.ScreenToWorldPoint(new Vector3(700, 300, 3)).x, GameObject.Find("Soul(Clone)").transform.position.x, 1);
 
         new Run(2).Do("platform Android", "scene 2");
         Until(() => P.tutoState == 8 && P.transition == 1);

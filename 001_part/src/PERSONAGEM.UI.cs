@@ -128,20 +128,22 @@ public partial class PERSONAGEM
                     if (!botao0Esq.Contains(touch))
                         if (!botao2Dir.Contains(touch))
                         {
-                            newFinalPos.x = Camera.main.ScreenToWorldPoint(Input.mousePosition).x;
-                            newFinalPos.y = Camera.main.ScreenToWorldPoint(Input.mousePosition).y;
+                            // newInitialPos and newFinalPos are screen pixels, as POStDtest is;
+                            // startPosition and endPosition are world points.
+                            newFinalPos.x = Input.mousePosition.x;
+                            newFinalPos.y = Input.mousePosition.y;
                             endPosition.x = Camera.main.ScreenToWorldPoint(Input.mousePosition).x;
                             endPosition.y = Camera.main.ScreenToWorldPoint(Input.mousePosition).y;
 
-                            Ray ray = new Ray(new Vector3(newFinalPos.x, newFinalPos.y, -5), Camera.main.transform.TransformDirection(Vector3.forward));
+                            Ray ray = new Ray(new Vector3(endPosition.x, endPosition.y, -5), Camera.main.transform.TransformDirection(Vector3.forward));
                             RaycastHit hit = new RaycastHit();
                             LayerMask mask = 1 << 8;
                             if (Physics.Raycast(ray, out hit, 100, mask))
                             {
                                 if (target != hit.transform)
                                 {
-                                    newInitialPos.x = target.position.x;
-                                    newInitialPos.y = target.position.y;
+                                    newInitialPos.x = Camera.main.WorldToScreenPoint(target.position).x;
+                                    newInitialPos.y = Camera.main.WorldToScreenPoint(target.position).y;
                                     startPosition.x = target.position.x;
                                     startPosition.y = target.position.y;
                                     InOrOut();
@@ -149,8 +151,8 @@ public partial class PERSONAGEM
                             }
                             else
                             {
-                                newInitialPos.x = target.position.x;
-                                newInitialPos.y = target.position.y;
+                                newInitialPos.x = Camera.main.WorldToScreenPoint(target.position).x;
+                                newInitialPos.y = Camera.main.WorldToScreenPoint(target.position).y;
                                 startPosition.x = target.position.x;
                                 startPosition.y = target.position.y;
                                 InOrOut();
@@ -200,7 +202,7 @@ public partial class PERSONAGEM
                         newFinalPos.y = Input.mousePosition.y;
                         newInitialPos = POStDtest;
                         startTime = Time.time;
-                        moveDuration = Vector3.Distance(newInitialPos, newFinalPos) / moveSpeed;
+                        moveDuration = Vector3.Distance(Camera.main.ScreenToWorldPoint(newInitialPos), Camera.main.ScreenToWorldPoint(newFinalPos)) / moveSpeed;
                     }
                 }
                 else if (inputDevice == 0)
