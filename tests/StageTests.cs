@@ -179,6 +179,11 @@ public class StageTests
         Assert.Equal(0.6f, Run.Get<GUITexture>("WhiteFade").color.a, 1);
         r.Do("wait 4");
         Assert.Equal(1, Loads(r, "1 DemoMainMenu"));
+
+        // On the last stage too a quit goes to the menu, with no end screen.
+        r = new Run(3).Do("wait 2.2", "press escape", "wait 5.1");
+        Assert.Equal(1, Loads(r, "1 DemoMainMenu"));
+        Assert.Equal(1, PlayerPrefs.GetInt("fIN"));
     }
 
     [Fact]

@@ -191,7 +191,7 @@ public partial class PERSONAGEM
             // single frame.
             if (timerTransition > 0)
             {
-                if (isLastStage)
+                if (isLastStage && PlayerPrefs.GetInt("fIN") != 1)
                 {
                     GameObject.Find("EndScreen").GetComponent<CanvasGroup>().blocksRaycasts = true;
                     Cursor.lockState = CursorLockMode.Confined;
@@ -219,7 +219,7 @@ public partial class PERSONAGEM
             timerTransition += Time.deltaTime;
 
             // proxima fase ou segredo
-            if (isLastStage)
+            if (isLastStage && PlayerPrefs.GetInt("fIN") != 1)
             {
                 // The end screen fades in over 2 s; a click does not dismiss it, so a click on the
                 // screen is not taken as input.
