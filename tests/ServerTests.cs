@@ -70,5 +70,8 @@ public class ServerTests : IDisposable
         Assert.Equal(0, PERSONAGEM.s_goinside);
         Assert.Equal(0, PERSONAGEM.s_time);
         Assert.False(PERSONAGEM.s_win);
+
+        new Run(3, port).Do("wait 2.2", "call PERSONAGEM SkipStage 1", "frames 2");
+        Assert.Contains("pulou=1, venceu=0, saiu=0", File.ReadAllLines(data)[1]);
     }
 }

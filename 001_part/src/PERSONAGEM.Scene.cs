@@ -50,6 +50,8 @@ public partial class PERSONAGEM
     {
         if (skipping) yield break;
         skipping = true;
+        s_skip = true;
+        StartCoroutine(SendData());
 
         yield return new WaitForSeconds(1);
 
