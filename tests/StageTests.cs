@@ -287,9 +287,11 @@ public class StageTests
     [Fact]
     public void J19_TitleDemoSoul_PossessesPushesJumpsAndLeavesABox()
     {
-        new Run(1).Do("wait 0.2");
+        // A second visit to the menu finds all the colours free again.
+        new Run(1).Do("wait 0.2", "scene 1", "wait 0.2");
         var souls = new[] { Run.Get<PERSONAGEM1>("PERSONAGEM1"), Run.Get<PERSONAGEM1>("PERSONAGEM1 (1)") };
         Assert.Equal(2, souls.Select(s => s.autoColor).Distinct().Count());
+        Assert.Equal(2, PERSONAGEM1.UsedColors.Count(used => used));
         Assert.DoesNotContain(Color.black, souls.Select(s => s.autoColor));
         var boxes = GameObject.FindGameObjectsWithTag("Caixas").Select(b => b.GetComponent<Rigidbody>()).ToArray();
         Until(() => boxes.Any(b => b.mass == 50));

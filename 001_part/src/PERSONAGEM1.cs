@@ -77,6 +77,13 @@ public class PERSONAGEM1 : MonoBehaviour {
 	}
 
 	/// <summary>
+	/// The souls go away with the menu, so the next visit has all the colours free.
+	/// </summary>
+	public virtual void OnDestroy () {
+		Reset();
+	}
+
+	/// <summary>
 	/// Waits 0.1 s before picking a colour and reading the camera. Every instance draws from the
 	/// static UsedColors, so each gets a colour that no other instance has taken.
 	/// </summary>
