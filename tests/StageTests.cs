@@ -307,7 +307,8 @@ public class StageTests
     [Fact]
     public void J20_BackgroundSlideshow_NumericOrderCrossFaded()
     {
-        new Run(1);
+        // The menu reached 3 s after the start shows its first image for the full time.
+        new Run(0).Do("wait 3", "scene 1");
         GUITexture first = Run.Get<GUITexture>("First"), second = Run.Get<GUITexture>("Second");
         Assert.Equal(new[] { "bg (1)", "bg (2)" }, new[] { first.texture.name, second.texture.name });
         Run.Frames(330);

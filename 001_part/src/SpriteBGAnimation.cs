@@ -27,7 +27,7 @@ public class SpriteBGAnimation : MonoBehaviour {
 		second.texture = imagens[1];
 		contador = 1;
 		
-		tmpImagem = tempoImagem;
+		tmpImagem = Time.time + tempoImagem;
 		
 	}
 
