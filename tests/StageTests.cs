@@ -35,8 +35,13 @@ public class StageTests
         Assert.Equal(0, PERSONAGEM.inputDevice);
         Assert.Equal(2, PERSONAGEM.s_changecontrols);
 
-        new Run(1).Do("joysticks Generic Pad", "press joystick 1 button 3", "frames 1");
+        r = new Run(1).Do("mouse 100 100", "frames 1", "joysticks Generic Pad", "press joystick 1 button 3", "frames 1");
         Assert.Equal(1, PlayerPrefs.GetInt("Device"));
+        // The stage's own pointer moves are no mouse input: the pad stays chosen.
+        r.Do("wait 0.5", "scene 3", "wait 0.5");
+        Assert.Equal(1, PERSONAGEM.inputDevice);
+        r.Do("mouse 300 300", "frames 1", "wait 0.2");
+        Assert.Equal(0, PERSONAGEM.inputDevice);
     }
 
     [Fact]

@@ -18,8 +18,8 @@ namespace UnityEngine
         static readonly bool[] mouseHeld = new bool[3], mouseDown = new bool[3], clickQueue = new bool[3], mouseRelease = new bool[3];
         static string[] joysticks = new string[0];
         static Touch[] touchList = new Touch[0];
-        static Vector3 lastPointer;
-        static bool pointerMoved;
+        // Only the host's pointer moves are mouse input; the game's own Cursor.Position moves are not.
+        static bool pointerMoved, hostMoved;
 
         internal static void Reset()
         {
@@ -27,6 +27,7 @@ namespace UnityEngine
             for (int i = 0; i < 3; i++) mouseHeld[i] = mouseDown[i] = clickQueue[i] = mouseRelease[i] = false;
             joysticks = new string[0];
             touchList = new Touch[0];
+            hostMoved = false;
         }
 
         // Host side: what the devices do before the next frame.
@@ -37,6 +38,7 @@ namespace UnityEngine
         internal static void SetAxis(string name, float value) { axes[name] = value; }
         internal static void SetJoysticks(string[] names) { joysticks = names; }
         internal static void SetTouches(Touch[] t) { touchList = t; }
+        internal static void MovePointer() { hostMoved = true; }
 
         internal static void BeginFrame()
         {
@@ -45,9 +47,8 @@ namespace UnityEngine
             held.UnionWith(pressQueue);
             pressQueue.Clear();
             for (int i = 0; i < 3; i++) { mouseDown[i] = clickQueue[i]; if (clickQueue[i]) mouseHeld[i] = true; clickQueue[i] = false; }
-            Vector3 p = mousePosition;
-            pointerMoved = p != lastPointer;
-            lastPointer = p;
+            pointerMoved = hostMoved;
+            hostMoved = false;
         }
         internal static void EndFrame()
         {

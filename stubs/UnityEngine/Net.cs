@@ -71,7 +71,11 @@ namespace UnityEngine
         public static void Axis(string name, float value) { Input.SetAxis(name, value); }
         public static void Joysticks(params string[] names) { Input.SetJoysticks(names); }
         /// <summary>Moves the X pointer; x and y are game pixels, y from the bottom.</summary>
-        public static void Pointer(float x, float y) { System.Windows.Forms.Cursor.Position = new System.Drawing.Point((int)x, Screen.height - (int)y); }
+        public static void Pointer(float x, float y)
+        {
+            System.Windows.Forms.Cursor.Position = new System.Drawing.Point((int)x, Screen.height - (int)y);
+            Input.MovePointer();
+        }
         /// <summary>A finger down at x, y until TouchUp; the first frame also clicks there, as a phone does.</summary>
         public static void Touch(float x, float y)
         {
