@@ -263,6 +263,11 @@ public class StageTests
         Assert.Equal(0, Loads(r, "2 Tutorial"));
         r.Do("wait 0.2");
         Assert.Equal(1, Loads(r, "2 Tutorial"));
+
+        // Past the last stage there is no scene: the error is logged and the stage stays.
+        r.Do("scene 3", "call PERSONAGEM SkipStage 1", "wait 1.1");
+        Assert.Contains("Error: scene 4 is not in the build", r.Out.ToString());
+        Assert.NotNull(GameObject.Find("PERSONAGEM"));
     }
 
     [Fact]

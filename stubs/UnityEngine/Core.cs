@@ -256,6 +256,12 @@ namespace UnityEngine
         /// <summary>Loads a scene at once (the start of the program); scripts use SceneManager.</summary>
         public static void LoadScene(int index)
         {
+            if (index < 0 || index >= Scenes.Length)
+            {
+                // As Unity does: an error line, and the current scene stays.
+                Output("Error: scene " + index + " is not in the build");
+                return;
+            }
             foreach (var o in objects.Where(o => o.transform.parent == null).ToArray()) DestroyNow(o);
             objects.Clear(); routines.Clear(); invokes.Clear(); destroys.Clear(); awoken.Clear(); started.Clear();
             sceneIndex = index;
