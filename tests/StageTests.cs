@@ -303,6 +303,7 @@ public class StageTests
         Assert.Equal(2, souls.Select(s => s.autoColor).Distinct().Count());
         Assert.Equal(2, PERSONAGEM1.UsedColors.Count(used => used));
         Assert.DoesNotContain(Color.black, souls.Select(s => s.autoColor));
+        Assert.Contains(GameObject.Find("Quad").GetComponent<Renderer>().materials[0].color, souls.Select(s => s.autoColor));
         var boxes = GameObject.FindGameObjectsWithTag("Caixas").Select(b => b.GetComponent<Rigidbody>()).ToArray();
         Until(() => boxes.Any(b => b.mass == 50));
         var box = boxes.First(b => b.mass == 50);

@@ -125,7 +125,7 @@ public class Player
         return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
     }
 
-    /// <summary>Position, active flag, the public fields of the components and their classes' public static fields.</summary>
+    /// <summary>Position, active flag, the public fields of the components, a renderer's colour and their classes' public static fields.</summary>
     void Show(GameObject go)
     {
         output.WriteLine(go.name + " active " + go.activeSelf + " position " + go.transform.position);
@@ -134,7 +134,8 @@ public class Player
             var t = c.GetType();
             var fields = t.GetFields(BindingFlags.Public | BindingFlags.Instance).Select(f => f.Name + "=" + Text(f.GetValue(c)))
                 .Concat(t.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => !f.IsLiteral).Select(f => "static " + f.Name + "=" + Text(f.GetValue(null))));
-            output.WriteLine("  " + t.Name + ": " + string.Join(" ", fields));
+            var renderer = c as Renderer;
+            output.WriteLine("  " + t.Name + ": " + string.Join(" ", fields) + (renderer ? " color=" + renderer.material.color : ""));
         }
     }
 

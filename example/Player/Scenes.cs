@@ -49,7 +49,7 @@ public static class Scenes
         for (int i = 0; i < 4; i++) Box("CAIXA", 44 + 4 * i, 10).tag = "Caixas";
         Transform soul = Prefab("Soul Menu").transform;
         With<ParticleSystem>(Child(soul, "P_Alma"));
-        With<MeshRenderer>(soul.Find("P_Alma").gameObject);
+        With<Renderer>(soul.Find("P_Alma").gameObject);
         With<MeshRenderer>(Child(soul, "Quad"));
         Transform partIn = Particles("partIn", EmissionCurveAnimation.Type.In), partOut = Particles("partOut", EmissionCurveAnimation.Type.Out);
         foreach (var x in new[] { 46f, 54f })
