@@ -259,7 +259,7 @@ namespace UnityEngine
             if (index < 0 || index >= Scenes.Length)
             {
                 // As Unity does: an error line, and the current scene stays.
-                Output("Error: scene " + index + " is not in the build");
+                Debug.LogError("scene " + index + " is not in the build");
                 return;
             }
             foreach (var o in objects.Where(o => o.transform.parent == null).ToArray()) DestroyNow(o);
