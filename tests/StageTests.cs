@@ -71,6 +71,11 @@ public class StageTests
         var soul = GameObject.Find("Soul(Clone)").transform.position;
         Assert.Equal(Camera.main.ScreenToWorldPoint(new Vector3(700, 300, 3)), soul);
         Assert.Equal(-188 * 0.0003f, GameObject.Find("BackgroundImage").transform.localPosition.x, 4);
+        // Each frame's wall check makes a new sample texture; the one before is destroyed.
+        var sample = P.texMapa;
+        r.Do("frames 1");
+        Assert.False(sample);
+        Assert.True(P.texMapa);
         Assert.False(Cursor.visible);
         r.Do("mouse 1020 20", "frames 20");
         Assert.Equal(Camera.main.ScreenToWorldPoint(new Vector3(1024 * 0.98f, 576 * 0.13f, 3)), GameObject.Find("Soul(Clone)").transform.position);
@@ -227,7 +232,12 @@ public class StageTests
     [Fact]
     public void J13_PhoneControls_TapPossessesAndButtonsMoveAndJump()
     {
-        var r = new Run(3).Do("platform Android", "scene 3", "wait 2.2", "touch 461 160", "frames 1", "release touch", "wait 0.3");
+        var r = new Run(3).Do("platform Android", "scene 3");
+        // A phone has no desktop cursor: the game leaves it where it is.
+        System.Windows.Forms.Cursor.Position = new System.Drawing.Point(5, 5);
+        r.Do("wait 2.2");
+        Assert.Equal(new System.Drawing.Point(5, 5), System.Windows.Forms.Cursor.Position);
+        r.Do("touch 461 160", "frames 1", "release touch", "wait 0.3");
         Assert.Equal(Caixa, PERSONAGEM.target);
         r.Do("touch 150 76", "wait 1", "release touch");
         Assert.True(Caixa.position.x > 49.3f);
@@ -313,6 +323,19 @@ public class StageTests
         Until(() => box.name == "CAIXA U");
         Run.Frames(301);
         Assert.NotEqual("CAIXA U", box.name);
+
+        // With every box taken the souls wait, not hang, and take the first box let go.
+        new Run(1);
+        boxes = GameObject.FindGameObjectsWithTag("Caixas").Select(b => b.GetComponent<Rigidbody>()).ToArray();
+        foreach (var b in boxes) b.name = "CAIXA A";
+        var frames = new System.Threading.Thread(() => Run.Frames(240));
+        frames.Start();
+        bool ended = frames.Join(20000);
+        if (!ended) frames.Abort();
+        Assert.True(ended);
+        Assert.Equal(1, Run.Get<PERSONAGEM1>("PERSONAGEM1").autoState);
+        boxes[0].name = "CAIXA";
+        Until(() => boxes[0].mass == 50);
     }
 
     [Fact]

@@ -15,6 +15,8 @@ public partial class PERSONAGEM
     /// </summary>
     public virtual IEnumerator MoveCursor()
     {
+        // Phones have no desktop cursor to move.
+        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) yield break;
         movingCursor = 0;
 
         if (Screen.fullScreen)
@@ -208,7 +210,9 @@ public partial class PERSONAGEM
 
         yield return null;
 
-        // Measured after one frame, when the mouse position is valid.
-        cursorDiff = new Vector2(System.Windows.Forms.Cursor.Position.X - Input.mousePosition.x, System.Windows.Forms.Cursor.Position.Y - (Screen.height - Input.mousePosition.y));
+        // Measured after one frame, when the mouse position is valid; phones have no desktop
+        // cursor.
+        if (Application.platform != RuntimePlatform.Android && Application.platform != RuntimePlatform.IPhonePlayer)
+            cursorDiff = new Vector2(System.Windows.Forms.Cursor.Position.X - Input.mousePosition.x, System.Windows.Forms.Cursor.Position.Y - (Screen.height - Input.mousePosition.y));
     }
 }

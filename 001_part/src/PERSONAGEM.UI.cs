@@ -379,10 +379,12 @@ public partial class PERSONAGEM
         int sizeY = Mathf.FloorToInt(tex.height);
 
         Color[] map = mapaPixel.GetPixels(x, y, sizeX, sizeY);
-        // A new texture every call; texMapa holds only the latest one.
+        // A new texture every call; texMapa holds only the latest one, and the one before is
+        // destroyed.
         Texture2D mapa = new Texture2D(sizeX, sizeY);
         mapa.SetPixels(map);
         mapa.Apply();
+        if (texMapa) Destroy(texMapa);
         texMapa = mapa;
 
         Color[] texPlayerCp = mapa.GetPixels();

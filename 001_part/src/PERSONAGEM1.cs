@@ -174,9 +174,10 @@ public class PERSONAGEM1 : MonoBehaviour {
 			case 1:
 				int ra = UnityEngine.Random.Range(0,autoTargArray.Length);
 				// Only boxes named exactly "CAIXA" can be chosen. The " A" suffix marks a box as
-				// taken, and "CAIXA U" marks a box that was just left.
-				while(autoTargArray[ra].transform.name != "CAIXA")
-					ra = UnityEngine.Random.Range(0,autoTargArray.Length);
+				// taken, and "CAIXA U" marks a box that was just left; another box is drawn next
+				// frame.
+				if(autoTargArray[ra].transform.name != "CAIXA")
+					break;
 					
 				autoTarget = autoTargArray[ra].transform;
 				autoTarget.name += " A";

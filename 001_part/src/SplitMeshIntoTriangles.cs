@@ -43,7 +43,8 @@ public class SplitMeshIntoTriangles : MonoBehaviour {
              // Both windings, so each loose triangle renders from either side.
              mesh.triangles = new int[] { 0, 1, 2, 2, 1, 0 };
 
-             // Names restart at 0 in each submesh. Each piece lasts 5 to 10 s.
+             // Names restart at 0 in each submesh. Each piece lasts 5 to 10 s; its mesh is
+             // destroyed at 10 s, when the piece is surely gone.
              GameObject GO = new GameObject("Triangle " + (i/3));
              GO.transform.position = transform.position;
              GO.transform.rotation = transform.rotation;
@@ -54,6 +55,7 @@ public class SplitMeshIntoTriangles : MonoBehaviour {
              GO.AddComponent(typeof(Rigidbody));
              GO.GetComponent<Rigidbody>().AddExplosionForce(100f, transform.position, 30f);
              Destroy(GO, 5 + Random.Range(0.0f, 5.0f));
+             Destroy(mesh, 10);
          }
 
      }

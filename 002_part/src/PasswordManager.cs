@@ -42,6 +42,8 @@ public class PasswordManager : MonoBehaviour
         if (!string.IsNullOrEmpty(w.error))
         {
             print(w.error);
+            password.text = string.Empty;
+            placeHolder.text = w.error;
         }
         else
         {

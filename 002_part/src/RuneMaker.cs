@@ -21,6 +21,8 @@ public class RuneMaker : MonoBehaviour
             {
                 int pos = item;
                 pos -= 65;
+                // A character with no rune from A on, such as a space or a digit, is left out.
+                if (pos < 0 || pos >= runes.Length) continue;
 
                 GameObject Runes = Instantiate(rune, transform) as GameObject;
                 Runes.transform.localScale = Vector3.one;
