@@ -39,7 +39,7 @@ public class HoverTargetEffect : MonoBehaviour {
 		
 		// Throws if no object named PERSONAGEM exists. The sound object is optional: a failed
 		// lookup leaves fbAudioDistancia null, and every use checks for that.
-		perso = (PERSONAGEM)GameObject.Find("PERSONAGEM").GetComponent(typeof(PERSONAGEM));
+		perso = GameObject.Find("PERSONAGEM").GetComponent<PERSONAGEM>();
 		
 		try{
 		fbAudioDistancia  = GameObject.Find("Distancia Caixa Final Fase").GetComponent<AudioSource>();

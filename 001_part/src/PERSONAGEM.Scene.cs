@@ -84,11 +84,11 @@ public partial class PERSONAGEM
             StartCoroutine(SendData());
 
             // aumenta velocidade da explosao
-            ParticleSystem ps = (ParticleSystem)GameObject.Find("P_Vertical").GetComponent(typeof(ParticleSystem));
+            ParticleSystem ps = GameObject.Find("P_Vertical").GetComponent<ParticleSystem>();
             var pSh = ps.shape;
             pSh.randomDirectionAmount = 0;
 
-            ((ParticleSystem)GameObject.Find("P_Vertical").GetComponent(typeof(ParticleSystem))).startSpeed = 0.5f;
+            GameObject.Find("P_Vertical").GetComponent<ParticleSystem>().startSpeed = 0.5f;
 
             // desanexa o background da camera
             Camera.main.transform.DetachChildren();
@@ -120,7 +120,7 @@ public partial class PERSONAGEM
             mobileControls[2] = Resources.Load("Botao Jump") as Texture2D;
         }
 
-        phraseEnter = (CanvasGroup)GameObject.Find("PhraseA").GetComponent(typeof(CanvasGroup));
+        phraseEnter = GameObject.Find("PhraseA").GetComponent<CanvasGroup>();
         // After a death the intro phrase is hidden and the fade starts at its halfway point.
         if (dead == true)
         {
@@ -128,9 +128,9 @@ public partial class PERSONAGEM
             timerTransition = 1;
         }
 
-        phraseExit = (CanvasGroup)GameObject.Find("PhraseB").GetComponent(typeof(CanvasGroup));
+        phraseExit = GameObject.Find("PhraseB").GetComponent<CanvasGroup>();
 
-        whiteBG = GameObject.Find("WhiteFade").GetComponent(typeof(GUITexture)) as GUITexture;
+        whiteBG = GameObject.Find("WhiteFade").GetComponent<GUITexture>();
         // The fade is unparented so that the camera moves in transition 3 do not carry it.
         whiteBG.transform.SetParent(null);
 
@@ -138,7 +138,7 @@ public partial class PERSONAGEM
 
         Cursor.visible = false;
         Cursor.lockState = CursorLockMode.Confined;
-        instructions = (UnityEngine.UI.Image)GameObject.Find("Instructions").GetComponent(typeof(UnityEngine.UI.Image));
+        instructions = GameObject.Find("Instructions").GetComponent<UnityEngine.UI.Image>();
         cameraTransform = GameObject.Find("BackgroundImage").transform;
         cameraOrigin = cameraTransform.position;
 
@@ -154,7 +154,7 @@ public partial class PERSONAGEM
         if (soul3D == true)
         {
             // The soul is created at the world point that matches the start value of POStD.
-            liveSoul = ((Transform)Instantiate(soul, new Vector3(55.5f, 6, -8), Quaternion.Euler(0, 330, 0)));
+            liveSoul = Instantiate(soul, new Vector3(55.5f, 6, -8), Quaternion.Euler(0, 330, 0));
             if (tutorialScene == false)
             {
                 Transform lsEm = liveSoul.transform.Find("P_Border");

@@ -73,11 +73,11 @@ public partial class PERSONAGEM
 
             if (timerTransition > 1)
             {
-                ParticleSystem.EmissionModule lsEm = ((ParticleSystem)liveSoul.transform.Find("P_Point").GetComponent(typeof(ParticleSystem))).emission;
+                ParticleSystem.EmissionModule lsEm = liveSoul.transform.Find("P_Point").GetComponent<ParticleSystem>().emission;
                 lsEm.enabled = true;
-                lsEm = ((ParticleSystem)liveSoul.transform.Find("P_Border").GetComponent(typeof(ParticleSystem))).emission;
+                lsEm = liveSoul.transform.Find("P_Border").GetComponent<ParticleSystem>().emission;
                 lsEm.enabled = true;
-                ((Renderer)liveSoul.transform.Find("P_Circle").GetComponent(typeof(Renderer))).enabled = true;
+                liveSoul.transform.Find("P_Circle").GetComponent<Renderer>().enabled = true;
                 Transform lsTran = liveSoul.transform.Find("P_Border");
                 // The soul grows from 0 at 1 s to full size at 2 s; for example at 1.5 s the
                 // border scale is 0.25.
@@ -87,11 +87,11 @@ public partial class PERSONAGEM
             }
             else
             {
-                ParticleSystem.EmissionModule lsEm = ((ParticleSystem)liveSoul.transform.Find("P_Point").GetComponent(typeof(ParticleSystem))).emission;
+                ParticleSystem.EmissionModule lsEm = liveSoul.transform.Find("P_Point").GetComponent<ParticleSystem>().emission;
                 lsEm.enabled = false;
-                lsEm = ((ParticleSystem)liveSoul.transform.Find("P_Border").GetComponent(typeof(ParticleSystem))).emission;
+                lsEm = liveSoul.transform.Find("P_Border").GetComponent<ParticleSystem>().emission;
                 lsEm.enabled = false;
-                ((Renderer)liveSoul.transform.Find("P_Circle").GetComponent(typeof(Renderer))).enabled = false;
+                liveSoul.transform.Find("P_Circle").GetComponent<Renderer>().enabled = false;
             }
 
             if (timerTransition > 2)
@@ -291,11 +291,11 @@ public partial class PERSONAGEM
             lsTran.localScale = Vector3.one * 0.35f * (1 - timerTransition);
             if (timerTransition > 1)
             {
-                ParticleSystem.EmissionModule lsEm = ((ParticleSystem)liveSoul.transform.Find("P_Point").GetComponent(typeof(ParticleSystem))).emission;
+                ParticleSystem.EmissionModule lsEm = liveSoul.transform.Find("P_Point").GetComponent<ParticleSystem>().emission;
                 lsEm.enabled = false;
-                lsEm = ((ParticleSystem)liveSoul.transform.Find("P_Border").GetComponent(typeof(ParticleSystem))).emission;
+                lsEm = liveSoul.transform.Find("P_Border").GetComponent<ParticleSystem>().emission;
                 lsEm.enabled = false;
-                ((Renderer)liveSoul.transform.Find("P_Circle").GetComponent(typeof(Renderer))).enabled = false;
+                liveSoul.transform.Find("P_Circle").GetComponent<Renderer>().enabled = false;
             }
 
             // The stage reloads 3 s after a death, or after 5 s otherwise.
@@ -343,15 +343,15 @@ public partial class PERSONAGEM
             {
                 if (tutoState != 9)
                 {
-                    ParticleSystem.EmissionModule lsEm = ((ParticleSystem)liveSoul.transform.Find("P_Point").GetComponent(typeof(ParticleSystem))).emission;
+                    ParticleSystem.EmissionModule lsEm = liveSoul.transform.Find("P_Point").GetComponent<ParticleSystem>().emission;
                     if (!lsEm.enabled)
                     {
                         // The point trail comes back a little later, so it does not draw a streak
                         // from its old position.
                         Invoke("ResetTrails", 0.01f);
-                        lsEm = ((ParticleSystem)liveSoul.transform.Find("P_Border").GetComponent(typeof(ParticleSystem))).emission;
+                        lsEm = liveSoul.transform.Find("P_Border").GetComponent<ParticleSystem>().emission;
                         lsEm.enabled = true;
-                        ((Renderer)liveSoul.transform.Find("P_Circle").GetComponent(typeof(Renderer))).enabled = true;
+                        liveSoul.transform.Find("P_Circle").GetComponent<Renderer>().enabled = true;
                     }
                     // The soul is kept between 13% and 88% of the screen height, so it stays
                     // visible.
@@ -369,13 +369,13 @@ public partial class PERSONAGEM
                 {
                     if (transition != 0 && transition != 6)
                     {
-                        ParticleSystem.EmissionModule lsEm = ((ParticleSystem)liveSoul.transform.Find("P_Point").GetComponent(typeof(ParticleSystem))).emission;
+                        ParticleSystem.EmissionModule lsEm = liveSoul.transform.Find("P_Point").GetComponent<ParticleSystem>().emission;
                         if (!lsEm.enabled)
                         {
                             Invoke("ResetTrails", 0.01f);
-                            lsEm = ((ParticleSystem)liveSoul.transform.Find("P_Border").GetComponent(typeof(ParticleSystem))).emission;
+                            lsEm = liveSoul.transform.Find("P_Border").GetComponent<ParticleSystem>().emission;
                             lsEm.enabled = true;
-                            ((Renderer)liveSoul.transform.Find("P_Circle").GetComponent(typeof(Renderer))).enabled = true;
+                            liveSoul.transform.Find("P_Circle").GetComponent<Renderer>().enabled = true;
                         }
                     }
                     float POStD2 = Mathf.Clamp(POStD.y, Screen.height * 0.13f, Screen.height * 0.88f);
@@ -388,11 +388,11 @@ public partial class PERSONAGEM
                         liveSoul.position = target.position;
                     else if (tutoState != 8 && tutoState != 9 && tutoState > 2)
                         liveSoul.position = tutoTarget.position;
-                    ParticleSystem.EmissionModule lsEm = ((ParticleSystem)liveSoul.transform.Find("P_Point").GetComponent(typeof(ParticleSystem))).emission;
+                    ParticleSystem.EmissionModule lsEm = liveSoul.transform.Find("P_Point").GetComponent<ParticleSystem>().emission;
                     lsEm.enabled = false;
-                    lsEm = ((ParticleSystem)liveSoul.transform.Find("P_Border").GetComponent(typeof(ParticleSystem))).emission;
+                    lsEm = liveSoul.transform.Find("P_Border").GetComponent<ParticleSystem>().emission;
                     lsEm.enabled = false;
-                    ((Renderer)liveSoul.transform.Find("P_Circle").GetComponent(typeof(Renderer))).enabled = false;
+                    liveSoul.transform.Find("P_Circle").GetComponent<Renderer>().enabled = false;
                 }
             }
         }
@@ -514,7 +514,7 @@ public partial class PERSONAGEM
 
     public virtual void ResetTrails()
     {
-        ParticleSystem.EmissionModule lsEm = ((ParticleSystem)liveSoul.transform.Find("P_Point").GetComponent(typeof(ParticleSystem))).emission;
+        ParticleSystem.EmissionModule lsEm = liveSoul.transform.Find("P_Point").GetComponent<ParticleSystem>().emission;
         lsEm.enabled = true;
     }
 
@@ -588,11 +588,11 @@ public partial class PERSONAGEM
                 tutoTarget.GetComponent<Collider>().material.dynamicFriction = 0.2f;
                 Instantiate(partIn).SetParent(tutoTarget, false);
                 PlayAudio("Entrar").transform.position = tutoTarget.position;
-                ParticleSystem.EmissionModule lsEm = ((ParticleSystem)liveSoul.transform.Find("P_Point").GetComponent(typeof(ParticleSystem))).emission;
+                ParticleSystem.EmissionModule lsEm = liveSoul.transform.Find("P_Point").GetComponent<ParticleSystem>().emission;
                 lsEm.enabled = false;
-                lsEm = ((ParticleSystem)liveSoul.transform.Find("P_Border").GetComponent(typeof(ParticleSystem))).emission;
+                lsEm = liveSoul.transform.Find("P_Border").GetComponent<ParticleSystem>().emission;
                 lsEm.enabled = false;
-                ((Renderer)liveSoul.transform.Find("P_Circle").GetComponent(typeof(Renderer))).enabled = false;
+                liveSoul.transform.Find("P_Circle").GetComponent<Renderer>().enabled = false;
                 tutoState = 4;
                 break;
             case 4:
@@ -686,11 +686,11 @@ public partial class PERSONAGEM
                         tutoTarget.GetComponent<Collider>().material.dynamicFriction = 0.4f;
                         Instantiate(partOut).SetParent(tutoTarget, false);
                         PlayAudio("Sair").transform.position = tutoTarget.position;
-                        ParticleSystem.EmissionModule lsEmF = ((ParticleSystem)liveSoul.transform.Find("P_Point").GetComponent(typeof(ParticleSystem))).emission;
+                        ParticleSystem.EmissionModule lsEmF = liveSoul.transform.Find("P_Point").GetComponent<ParticleSystem>().emission;
                         lsEmF.enabled = true;
-                        lsEmF = ((ParticleSystem)liveSoul.transform.Find("P_Border").GetComponent(typeof(ParticleSystem))).emission;
+                        lsEmF = liveSoul.transform.Find("P_Border").GetComponent<ParticleSystem>().emission;
                         lsEmF.enabled = true;
-                        ((Renderer)liveSoul.transform.Find("P_Circle").GetComponent(typeof(Renderer))).enabled = true;
+                        liveSoul.transform.Find("P_Circle").GetComponent<Renderer>().enabled = true;
                         Vector3 tempF = Camera.main.WorldToScreenPoint(tutoTarget.position + Vector3.up - Vector3.right * 0.3f);
                         POStutoF.x = tempF.x;
                         POStutoF.y = tempF.y;
@@ -708,11 +708,11 @@ public partial class PERSONAGEM
                     if (POStuto.y >= Screen.height + 150)
                     {
                         tutoState = 9;
-                        ParticleSystem.EmissionModule lsEmF = ((ParticleSystem)liveSoul.transform.Find("P_Point").GetComponent(typeof(ParticleSystem))).emission;
+                        ParticleSystem.EmissionModule lsEmF = liveSoul.transform.Find("P_Point").GetComponent<ParticleSystem>().emission;
                         lsEmF.enabled = false;
-                        lsEmF = ((ParticleSystem)liveSoul.transform.Find("P_Border").GetComponent(typeof(ParticleSystem))).emission;
+                        lsEmF = liveSoul.transform.Find("P_Border").GetComponent<ParticleSystem>().emission;
                         lsEmF.enabled = false;
-                        ((Renderer)liveSoul.transform.Find("P_Circle").GetComponent(typeof(Renderer))).enabled = false;
+                        liveSoul.transform.Find("P_Circle").GetComponent<Renderer>().enabled = false;
                         Transform lsTran = liveSoul.transform.Find("P_Border");
                         lsTran.localScale = Vector3.zero;
                         lsTran = liveSoul.transform.Find("P_Circle");

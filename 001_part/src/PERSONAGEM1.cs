@@ -134,9 +134,9 @@ public class PERSONAGEM1 : MonoBehaviour {
 			}
 			autoTargArray = GameObject.FindGameObjectsWithTag("Caixas");
 			if(soul3D){
-				liveSoul = Instantiate(soul, new Vector3(50, 13, -10), Quaternion.Euler(0,330,0)) as Transform;
+				liveSoul = Instantiate(soul, new Vector3(50, 13, -10), Quaternion.Euler(0,330,0));
 				((MeshRenderer)liveSoul.GetComponentInChildren(typeof(MeshRenderer))).materials[0].color    = autoColor;
-				((Renderer)liveSoul.transform.Find("P_Alma").GetComponent(typeof(Renderer))).materials[0].color = autoColor;
+				liveSoul.transform.Find("P_Alma").GetComponent<Renderer>().materials[0].color = autoColor;
 			}
 		}
 	}
@@ -203,12 +203,12 @@ public class PERSONAGEM1 : MonoBehaviour {
 			case 3:
 				// The texture swap and the colour change are undone in state 6, so taking over a
 				// box and leaving it must always come as a pair.
-				Texture swap = ((Renderer)autoTarget.GetComponent(typeof(Renderer))).materials[0].GetTexture("_Diffuse");
-				((Renderer)autoTarget.GetComponent(typeof(Renderer))).materials[0].SetTexture("_Diffuse", ((Renderer)autoTarget.GetComponent(typeof(Renderer))).materials[0].GetTexture("_DetailMask"));
-				((Renderer)autoTarget.GetComponent(typeof(Renderer))).materials[0].SetTexture("_DetailMask", swap);
-				((Renderer)autoTarget.GetComponent(typeof(Renderer))).materials[0].SetColor("_CrossColor", Color.white);
-				((Rigidbody)autoTarget.GetComponent<Rigidbody>()).mass = 50;
-				((Transform)Instantiate (part)).SetParent(autoTarget, false);
+				Texture swap = autoTarget.GetComponent<Renderer>().materials[0].GetTexture("_Diffuse");
+				autoTarget.GetComponent<Renderer>().materials[0].SetTexture("_Diffuse", autoTarget.GetComponent<Renderer>().materials[0].GetTexture("_DetailMask"));
+				autoTarget.GetComponent<Renderer>().materials[0].SetTexture("_DetailMask", swap);
+				autoTarget.GetComponent<Renderer>().materials[0].SetColor("_CrossColor", Color.white);
+				autoTarget.GetComponent<Rigidbody>().mass = 50;
+				Instantiate(part).SetParent(autoTarget, false);
 				onTarget = true;
 				autoState = 4;
 				// dir is -1 or 1. Near the right fifth of the screen it is forced to 1, and near
@@ -232,27 +232,27 @@ public class PERSONAGEM1 : MonoBehaviour {
 				break;
 			case 5:
 				timerTransition += Time.deltaTime;
-				( (Rigidbody) autoTarget.GetComponent<Rigidbody>()).AddForce(new Vector3  (-0.8f * Time.deltaTime * speed * dir, 0, 0));
+				autoTarget.GetComponent<Rigidbody>().AddForce(new Vector3  (-0.8f * Time.deltaTime * speed * dir, 0, 0));
 				// The horizontal velocity is capped at ±8 whatever the force does.
-				float velX = Mathf.Clamp(((Rigidbody)autoTarget.GetComponent<Rigidbody>()).velocity.x, -8, 8);
-				Vector3 velPX = ((Rigidbody)autoTarget.GetComponent<Rigidbody>()).velocity;
+				float velX = Mathf.Clamp(autoTarget.GetComponent<Rigidbody>().velocity.x, -8, 8);
+				Vector3 velPX = autoTarget.GetComponent<Rigidbody>().velocity;
 				velPX.x = velX;
-				((Rigidbody)autoTarget.GetComponent<Rigidbody>()).velocity = velPX;
+				autoTarget.GetComponent<Rigidbody>().velocity = velPX;
 				if(timerTransition > delayTuto){
-					((GameObject)PlayAudio("Pular")).transform.position = autoTarget.position;
+					PlayAudio("Pular").transform.position = autoTarget.position;
 					puloTuto = true;
 					// A box already rising faster than 2 gains 5 more, and any other box is set to
 					// exactly 5.
-					if(((Rigidbody)autoTarget.GetComponent<Rigidbody>()).velocity.y > 2){
-						float velPY = ((Rigidbody)autoTarget.GetComponent<Rigidbody>()).velocity.y + 5;
-						Vector3 velY = ((Rigidbody)autoTarget.GetComponent<Rigidbody>()).velocity;
+					if(autoTarget.GetComponent<Rigidbody>().velocity.y > 2){
+						float velPY = autoTarget.GetComponent<Rigidbody>().velocity.y + 5;
+						Vector3 velY = autoTarget.GetComponent<Rigidbody>().velocity;
 						velY.y = velPY;
-						((Rigidbody)autoTarget.GetComponent<Rigidbody>()).velocity = velY;
+						autoTarget.GetComponent<Rigidbody>().velocity = velY;
 					}else{
 						int velPY = 5;
-						Vector3 velY = ((Rigidbody)autoTarget.GetComponent<Rigidbody>()).velocity;
+						Vector3 velY = autoTarget.GetComponent<Rigidbody>().velocity;
 						velY.y = velPY;
-						((Rigidbody)autoTarget.GetComponent<Rigidbody>()).velocity = velY;
+						autoTarget.GetComponent<Rigidbody>().velocity = velY;
 					}
 					timerTransition = 0;
 					autoState = 6;
@@ -260,18 +260,18 @@ public class PERSONAGEM1 : MonoBehaviour {
 				break;
 			case 6:
 				timerTransition += Time.deltaTime;
-				((Rigidbody)autoTarget.GetComponent<Rigidbody>()).AddForce(new Vector3  (-0.8f * Time.deltaTime * speed * dir, 0, 0));
-				velX = Mathf.Clamp(((Rigidbody)autoTarget.GetComponent<Rigidbody>()).velocity.x, -8, 8);
-				velPX = ((Rigidbody)autoTarget.GetComponent<Rigidbody>()).velocity;
+				autoTarget.GetComponent<Rigidbody>().AddForce(new Vector3  (-0.8f * Time.deltaTime * speed * dir, 0, 0));
+				velX = Mathf.Clamp(autoTarget.GetComponent<Rigidbody>().velocity.x, -8, 8);
+				velPX = autoTarget.GetComponent<Rigidbody>().velocity;
 				velPX.x = velX;
-				((Rigidbody)autoTarget.GetComponent<Rigidbody>()).velocity = velPX;
+				autoTarget.GetComponent<Rigidbody>().velocity = velPX;
 				if(timerTransition > delayTuto){
-					swap = ((Renderer)autoTarget.GetComponent(typeof(Renderer))).materials[0].GetTexture("_DetailMask");
-					((Renderer)autoTarget.GetComponent(typeof(Renderer))).materials[0].SetTexture("_DetailMask", ((Renderer)autoTarget.GetComponent(typeof(Renderer))).materials[0].GetTexture("_Diffuse"));
-					((Renderer)autoTarget.GetComponent(typeof(Renderer))).materials[0].SetTexture("_Diffuse", swap);
-					((Renderer)autoTarget.GetComponent(typeof(Renderer))).materials[0].SetColor("_CrossColor", Color.black);
-					((Transform)Instantiate(partOut)).SetParent(autoTarget, false);
-					((Rigidbody)autoTarget.GetComponent<Rigidbody>()).mass = 10;
+					swap = autoTarget.GetComponent<Renderer>().materials[0].GetTexture("_DetailMask");
+					autoTarget.GetComponent<Renderer>().materials[0].SetTexture("_DetailMask", autoTarget.GetComponent<Renderer>().materials[0].GetTexture("_Diffuse"));
+					autoTarget.GetComponent<Renderer>().materials[0].SetTexture("_Diffuse", swap);
+					autoTarget.GetComponent<Renderer>().materials[0].SetColor("_CrossColor", Color.black);
+					Instantiate(partOut).SetParent(autoTarget, false);
+					autoTarget.GetComponent<Rigidbody>().mass = 10;
 					POSauto.x  = Camera.main.WorldToScreenPoint(autoTarget.position).x;
 					POSauto.y  = Camera.main.WorldToScreenPoint(autoTarget.position).y + tex.height;
 					ScreenTargetPosition = POSauto;
@@ -296,7 +296,7 @@ public class PERSONAGEM1 : MonoBehaviour {
 		}
 		if(soul3D){
 			if(!onTarget || transition == 3 || (transition == 2 && target == null)){
-				ParticleSystem.EmissionModule www = ((ParticleSystem)liveSoul.transform.Find("P_Alma").GetComponent(typeof(ParticleSystem))).emission;
+				ParticleSystem.EmissionModule www = liveSoul.transform.Find("P_Alma").GetComponent<ParticleSystem>().emission;
 				if(!www.enabled)
 				Invoke("ResetTrails",0.01f);
 				// The soul is placed 3 units in front of the camera, then lowered by 1 world unit.
@@ -305,13 +305,13 @@ public class PERSONAGEM1 : MonoBehaviour {
 				Vector3 velY = liveSoul.position;
 				velY.y = velPY;
 				liveSoul.position = velY;
-				((Renderer)liveSoul.transform.Find("Quad").GetComponent(typeof(Renderer))).enabled = true;
+				liveSoul.transform.Find("Quad").GetComponent<Renderer>().enabled = true;
 			}else{
 				if(onTarget)
 				liveSoul.position = autoTarget.position;
-				ParticleSystem.EmissionModule www = ((ParticleSystem)liveSoul.transform.Find("P_Alma").GetComponent(typeof(ParticleSystem))).emission;
+				ParticleSystem.EmissionModule www = liveSoul.transform.Find("P_Alma").GetComponent<ParticleSystem>().emission;
 				www.enabled = false;
-				((Renderer)liveSoul.transform.Find("Quad").GetComponent(typeof(Renderer))).enabled = false;
+				liveSoul.transform.Find("Quad").GetComponent<Renderer>().enabled = false;
 			}
 		}
     }
@@ -320,7 +320,7 @@ public class PERSONAGEM1 : MonoBehaviour {
 		t.name = n;
 	}
 	public virtual void ResetTrails(){
-		ParticleSystem.EmissionModule www = ((ParticleSystem)liveSoul.transform.Find("P_Alma").GetComponent(typeof(ParticleSystem))).emission;
+		ParticleSystem.EmissionModule www = liveSoul.transform.Find("P_Alma").GetComponent<ParticleSystem>().emission;
 		www.enabled = true;
 	}
 #endregion
@@ -351,30 +351,30 @@ public class PERSONAGEM1 : MonoBehaviour {
     /// since the last jump.
     /// </summary>
     public virtual void MoveAlvo(){//Launch the box
-			( (Rigidbody) target.GetComponent<Rigidbody>()).AddForce(new Vector3  ( Input.GetAxis("Horizontal_Depricated") * Time.deltaTime * speed * 70f, 0, 0));
-			float velX = Mathf.Clamp(((Rigidbody)target.GetComponent<Rigidbody>()).velocity.x, -3, 3);
-			Vector3 velPX = ((Rigidbody)target.GetComponent<Rigidbody>()).velocity;
+			target.GetComponent<Rigidbody>().AddForce(new Vector3  ( Input.GetAxis("Horizontal_Depricated") * Time.deltaTime * speed * 70f, 0, 0));
+			float velX = Mathf.Clamp(target.GetComponent<Rigidbody>().velocity.x, -3, 3);
+			Vector3 velPX = target.GetComponent<Rigidbody>().velocity;
 			velPX.x = velX;
-			((Rigidbody)target.GetComponent<Rigidbody>()).velocity = velPX;
+			target.GetComponent<Rigidbody>().velocity = velPX;
 			if(Input.GetAxis("Joy1 Axis 3") > 0){
-				if(((Rigidbody)target.GetComponent<Rigidbody>()).velocity.y < 10){
-					if(((Rigidbody)target.GetComponent<Rigidbody>()).velocity.y > -10){
+				if(target.GetComponent<Rigidbody>().velocity.y < 10){
+					if(target.GetComponent<Rigidbody>().velocity.y > -10){
 						if(!pulou){
 							if(target.localScale.x < 4){
 								if(timerPulo > 2){
 									pulou = true;
 									timerPulo = 0;
-									((GameObject)PlayAudio("Pular")).transform.position = target.position;
-									if(((Rigidbody)target.GetComponent<Rigidbody>()).velocity.y > 2){
-										float velPY = ((Rigidbody)target.GetComponent<Rigidbody>()).velocity.y + 5;
-										Vector3 velY = ((Rigidbody)target.GetComponent<Rigidbody>()).velocity;
+									PlayAudio("Pular").transform.position = target.position;
+									if(target.GetComponent<Rigidbody>().velocity.y > 2){
+										float velPY = target.GetComponent<Rigidbody>().velocity.y + 5;
+										Vector3 velY = target.GetComponent<Rigidbody>().velocity;
 										velY.y = velPY;
-										((Rigidbody)target.GetComponent<Rigidbody>()).velocity = velY;
+										target.GetComponent<Rigidbody>().velocity = velY;
 									}else{
 										int velPY = 5;
-										Vector3 velY = ((Rigidbody)target.GetComponent<Rigidbody>()).velocity;
+										Vector3 velY = target.GetComponent<Rigidbody>().velocity;
 										velY.y = velPY;
-										((Rigidbody)target.GetComponent<Rigidbody>()).velocity = velY;
+										target.GetComponent<Rigidbody>().velocity = velY;
 									}
 								}
 							}

@@ -24,7 +24,7 @@ public class RuneMaker : MonoBehaviour
                 // A character with no rune from A on, such as a space or a digit, is left out.
                 if (pos < 0 || pos >= runes.Length) continue;
 
-                GameObject Runes = Instantiate(rune, transform) as GameObject;
+                GameObject Runes = Instantiate(rune, transform);
                 Runes.transform.localScale = Vector3.one;
                 Runes.GetComponent<Image>().sprite = runes[pos];
             }
