@@ -14,7 +14,6 @@ public partial class PERSONAGEM
     /// </summary>
     public virtual IEnumerator SendData()
     {
-        bool by = true;
         if (sending)
             yield break;
 
@@ -48,9 +47,9 @@ public partial class PERSONAGEM
         string s_finaltime = s_finalminutescomplement + s_finalminutes + ":" + s_finalsecondscomplement + s_finalseconds;
         form.AddField("tempo", s_finaltime);
 
-        form.AddField("pulou", s_skip != by ? 0 : 1);
-        form.AddField("venceu", s_win != by ? 0 : 1);
-        form.AddField("saiu", s_quit != by ? 0 : 1);
+        form.AddField("pulou", s_skip ? 1 : 0);
+        form.AddField("venceu", s_win ? 1 : 0);
+        form.AddField("saiu", s_quit ? 1 : 0);
         form.AddField("mortes", s_deaths);
         form.AddField("pulos", s_jumps);
         form.AddField("entradas", s_goinside);

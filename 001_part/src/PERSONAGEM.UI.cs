@@ -740,9 +740,8 @@ public partial class PERSONAGEM
                     }
                     else
                     {
-                        int yTemp = 5;
                         Vector3 auxTempV = target.GetComponent<Rigidbody>().velocity;
-                        auxTempV.y = yTemp;
+                        auxTempV.y = 5;
                         target.GetComponent<Rigidbody>().velocity = auxTempV;
                     }
                 }

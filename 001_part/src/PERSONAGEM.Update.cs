@@ -202,13 +202,11 @@ public partial class PERSONAGEM
 
             if (target)
             {
-                float xTemp = target.position.x;
                 Vector3 auxTempM = Camera.main.transform.position;
-                auxTempM.x = xTemp;
+                auxTempM.x = target.position.x;
                 Camera.main.transform.position = auxTempM;
-                float yTemp = target.position.y;
                 auxTempM = Camera.main.transform.position;
-                auxTempM.y = yTemp;
+                auxTempM.y = target.position.y;
                 Camera.main.transform.position = auxTempM;
             }
             Camera.main.orthographicSize = 0.01f;
@@ -246,13 +244,11 @@ public partial class PERSONAGEM
 
             if (target)
             {
-                float xTemp = target.position.x;
                 Vector3 auxTempM = Camera.main.transform.position;
-                auxTempM.x = xTemp;
+                auxTempM.x = target.position.x;
                 Camera.main.transform.position = auxTempM;
-                float yTemp = target.position.y;
                 auxTempM = Camera.main.transform.position;
-                auxTempM.y = yTemp;
+                auxTempM.y = target.position.y;
                 Camera.main.transform.position = auxTempM;
             }
             Camera.main.orthographicSize = 0.01f;
@@ -638,9 +634,8 @@ public partial class PERSONAGEM
                     }
                     else
                     {
-                        int yTemp = 5;
                         Vector3 auxTempV = tutoTarget.GetComponent<Rigidbody>().velocity;
-                        auxTempV.y = yTemp;
+                        auxTempV.y = 5;
                         tutoTarget.GetComponent<Rigidbody>().velocity = auxTempV;
                     }
                     timerTransition = 0;

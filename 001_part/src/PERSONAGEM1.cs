@@ -249,9 +249,8 @@ public class PERSONAGEM1 : MonoBehaviour {
 						velY.y = velPY;
 						autoTarget.GetComponent<Rigidbody>().velocity = velY;
 					}else{
-						int velPY = 5;
 						Vector3 velY = autoTarget.GetComponent<Rigidbody>().velocity;
-						velY.y = velPY;
+						velY.y = 5;
 						autoTarget.GetComponent<Rigidbody>().velocity = velY;
 					}
 					timerTransition = 0;
@@ -371,9 +370,8 @@ public class PERSONAGEM1 : MonoBehaviour {
 										velY.y = velPY;
 										target.GetComponent<Rigidbody>().velocity = velY;
 									}else{
-										int velPY = 5;
 										Vector3 velY = target.GetComponent<Rigidbody>().velocity;
-										velY.y = velPY;
+										velY.y = 5;
 										target.GetComponent<Rigidbody>().velocity = velY;
 									}
 								}

@@ -57,9 +57,8 @@ public class SpriteBGAnimation : MonoBehaviour {
 			// wrapping to 0.
 			if(tmpImagem < Time.time){
 	        	alfaTransicao -= (Time.deltaTime/tempoTransicao);
-	        	var holder = alfaTransicao;
 	        	Color corholder = first.color;
-	        	corholder.a = holder; 
+	        	corholder.a = alfaTransicao; 
 	        	first.color = corholder;
 			
 	        	if(alfaTransicao <= 0){
@@ -69,9 +68,8 @@ public class SpriteBGAnimation : MonoBehaviour {
 			
 					tmpImagem = Time.time + tempoImagem;
 			
-					holder = alfaTransicao;
 					corholder = first.color;
-	        		corholder.a = holder;
+	        		corholder.a = alfaTransicao;
 	        		first.color = corholder;
 	        		
 	        		if(contador > imagens.Length - 1) contador = 0;
