@@ -139,8 +139,8 @@ public partial class PERSONAGEM
         Cursor.visible = false;
         Cursor.lockState = CursorLockMode.Confined;
         instructions = GameObject.Find("Instructions").GetComponent<UnityEngine.UI.Image>();
-        cameraTransform = GameObject.Find("BackgroundImage").transform;
-        cameraOrigin = cameraTransform.position;
+        backgroundTransform = GameObject.Find("BackgroundImage").transform;
+        backgroundOrigin = backgroundTransform.position;
 
         if (inputDevice == 0)
         {

@@ -97,8 +97,8 @@ public partial class PERSONAGEM : MonoBehaviour
     private float initialVortexTime;
     private Vector2 cursorDiff;
     private GUITexture whiteBG;
-    private Transform cameraTransform;
-    private Vector3 cameraOrigin;
+    private Transform backgroundTransform;
+    private Vector3 backgroundOrigin;
     private CanvasGroup phraseEnter;
     private CanvasGroup phraseExit;
     private UnityEngine.UI.Image instructions;

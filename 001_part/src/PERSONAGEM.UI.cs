@@ -12,18 +12,18 @@ public partial class PERSONAGEM
         if (!onTarget)
         {
             Ray ray = new Ray(liveSoul.position, Camera.main.transform.TransformDirection(Vector3.forward));
-            RaycastHit distance = new RaycastHit();
+            RaycastHit chosenHit = new RaycastHit();
             // Layer 8 holds the boxes that can be possessed.
             LayerMask mask = 1 << 8;
             RaycastHit[] targets = Physics.SphereCastAll(liveSoul.position, 0.3f, Camera.main.transform.TransformDirection(Vector3.forward), 100, mask);
             if (targets.Length > 0)
-                distance = targets[0];
+                chosenHit = targets[0];
             // Picks the hit whose x is closest to a point shifted by the soul's distance from x
             // 65; this makes up for the perspective.
             for (int j = 0; j < targets.Length; j++)
-                if (Mathf.Abs(liveSoul.position.x - (65 - liveSoul.position.x) / 2.4f - distance.point.x) >
+                if (Mathf.Abs(liveSoul.position.x - (65 - liveSoul.position.x) / 2.4f - chosenHit.point.x) >
                     Mathf.Abs(liveSoul.position.x - (65 - liveSoul.position.x) / 2.4f - targets[j].point.x))
-                    distance = targets[j];
+                    chosenHit = targets[j];
 
             // nao esta na frente de nenhuma caixa no mouse
             if (targets.Length == 0)
@@ -36,16 +36,16 @@ public partial class PERSONAGEM
                 RaycastHit hit = new RaycastHit();
                 // A box exactly under the soul wins over the sphere-cast choice.
                 if (Physics.Raycast(ray, out hit, 100, mask) && hit.transform)
-                    distance = hit;
-                if (distance.transform)
-                    if (mouseLastTarget == distance.transform)
+                    chosenHit = hit;
+                if (chosenHit.transform)
+                    if (mouseLastTarget == chosenHit.transform)
                     {
                         mouseTarget = false;
                         mouseLastTarget = null;
                     }
                     else
                     {
-                        target = distance.transform;
+                        target = chosenHit.transform;
                         Texture tmpTex = target.GetComponent<Renderer>().materials[0].GetTexture("_Diffuse");
                         target.GetComponent<Renderer>().materials[0].SetTexture("_Diffuse", target.GetComponent<Renderer>().materials[0].GetTexture("_DetailMask"));
                         target.GetComponent<Renderer>().materials[0].SetTexture("_DetailMask", tmpTex);

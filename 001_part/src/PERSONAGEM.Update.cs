@@ -351,8 +351,8 @@ public partial class PERSONAGEM
                     }
                     // The soul is kept between 13% and 88% of the screen height, so it stays
                     // visible.
-                    float POStutoF = Mathf.Clamp(POStuto.y, Screen.height * 0.13f, Screen.height * 0.88f);
-                    liveSoul.position = (Camera.main.ScreenToWorldPoint(new Vector3(POStuto.x, POStutoF, 3)));
+                    float POStutoY = Mathf.Clamp(POStuto.y, Screen.height * 0.13f, Screen.height * 0.88f);
+                    liveSoul.position = (Camera.main.ScreenToWorldPoint(new Vector3(POStuto.x, POStutoY, 3)));
                     Vector3 soulPos = liveSoul.position;
                     // Offset so the soul is drawn at the height of the player.
                     soulPos.y = soulPos.y - 1; // corrige altura do player
@@ -374,8 +374,8 @@ public partial class PERSONAGEM
                             liveSoul.transform.Find("P_Circle").GetComponent<Renderer>().enabled = true;
                         }
                     }
-                    float POStD2 = Mathf.Clamp(POStD.y, Screen.height * 0.13f, Screen.height * 0.88f);
-                    liveSoul.position = (Camera.main.ScreenToWorldPoint(new Vector3(POStD.x, POStD2, 3)));
+                    float POStDy = Mathf.Clamp(POStD.y, Screen.height * 0.13f, Screen.height * 0.88f);
+                    liveSoul.position = (Camera.main.ScreenToWorldPoint(new Vector3(POStD.x, POStDy, 3)));
                 }
                 else
                 {
@@ -503,9 +503,9 @@ public partial class PERSONAGEM
     public virtual void CameraParallax()
     {
         if (onTarget)
-            cameraTransform.position = cameraOrigin + new Vector3(Camera.main.WorldToScreenPoint(target.position).x - Screen.width * 0.5f, Camera.main.WorldToScreenPoint(target.position).y - Screen.height * 0.5f, 0) * -0.0003f;
+            backgroundTransform.position = backgroundOrigin + new Vector3(Camera.main.WorldToScreenPoint(target.position).x - Screen.width * 0.5f, Camera.main.WorldToScreenPoint(target.position).y - Screen.height * 0.5f, 0) * -0.0003f;
         else
-            cameraTransform.position = cameraOrigin + new Vector3(POStD.x - Screen.width * 0.5f, POStD.y - Screen.height * 0.5f, 0.0f) * -0.0003f;
+            backgroundTransform.position = backgroundOrigin + new Vector3(POStD.x - Screen.width * 0.5f, POStD.y - Screen.height * 0.5f, 0.0f) * -0.0003f;
     }
 
     public virtual void ResetTrails()

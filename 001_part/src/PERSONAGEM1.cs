@@ -295,8 +295,8 @@ public class PERSONAGEM1 : MonoBehaviour {
 		}
 		if(soul3D){
 			if(!onTarget || transition == 3 || (transition == 2 && target == null)){
-				ParticleSystem.EmissionModule www = liveSoul.transform.Find("P_Alma").GetComponent<ParticleSystem>().emission;
-				if(!www.enabled)
+				ParticleSystem.EmissionModule almaEm = liveSoul.transform.Find("P_Alma").GetComponent<ParticleSystem>().emission;
+				if(!almaEm.enabled)
 				Invoke("ResetTrails",0.01f);
 				// The soul is placed 3 units in front of the camera, then lowered by 1 world unit.
 				liveSoul.position = Camera.main.ScreenToWorldPoint(new Vector3(ScreenTargetPosition.x,ScreenTargetPosition.y,3));
@@ -308,8 +308,8 @@ public class PERSONAGEM1 : MonoBehaviour {
 			}else{
 				if(onTarget)
 				liveSoul.position = autoTarget.position;
-				ParticleSystem.EmissionModule www = liveSoul.transform.Find("P_Alma").GetComponent<ParticleSystem>().emission;
-				www.enabled = false;
+				ParticleSystem.EmissionModule almaEm = liveSoul.transform.Find("P_Alma").GetComponent<ParticleSystem>().emission;
+				almaEm.enabled = false;
 				liveSoul.transform.Find("Quad").GetComponent<Renderer>().enabled = false;
 			}
 		}
@@ -319,8 +319,8 @@ public class PERSONAGEM1 : MonoBehaviour {
 		t.name = n;
 	}
 	public virtual void ResetTrails(){
-		ParticleSystem.EmissionModule www = liveSoul.transform.Find("P_Alma").GetComponent<ParticleSystem>().emission;
-		www.enabled = true;
+		ParticleSystem.EmissionModule almaEm = liveSoul.transform.Find("P_Alma").GetComponent<ParticleSystem>().emission;
+		almaEm.enabled = true;
 	}
 #endregion
 #region Playsound

@@ -24,9 +24,9 @@ public class RuneMaker : MonoBehaviour
                 // A character with no rune from A on, such as a space or a digit, is left out.
                 if (pos < 0 || pos >= runes.Length) continue;
 
-                GameObject Runes = Instantiate(rune, transform);
-                Runes.transform.localScale = Vector3.one;
-                Runes.GetComponent<Image>().sprite = runes[pos];
+                GameObject newRune = Instantiate(rune, transform);
+                newRune.transform.localScale = Vector3.one;
+                newRune.GetComponent<Image>().sprite = runes[pos];
             }
 
             Destroy(this);
