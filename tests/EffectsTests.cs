@@ -14,7 +14,7 @@ public class EffectsTests
     }
 
     [Fact]
-    public void J15_StageProgress_FillsTheMarkersBeforeTheActiveSceneAndAnimatesTheNewest()
+    public void StageProgress_FillsTheMarkersBeforeTheActiveSceneAndAnimatesTheNewest()
     {
         foreach (bool died in new[] { false, true })
         {
@@ -36,7 +36,7 @@ public class EffectsTests
     }
 
     [Fact]
-    public void J18_RuneMaker_MakesOneRunePerLetterWithTheLettersSprite()
+    public void RuneMaker_MakesOneRunePerLetterWithTheLettersSprite()
     {
         var sprites = Enumerable.Range(0, 26).Select(i => new Sprite { name = ((char)('A' + i)).ToString() }).ToArray();
         Run.Scene(1, 0, () =>
@@ -53,7 +53,7 @@ public class EffectsTests
     }
 
     [Fact]
-    public void J23_DecalMaterialAnimation_SphereAndSideDecals()
+    public void DecalMaterialAnimation_SphereAndSideDecals()
     {
         DecalMaterialAnimation sphere = null, side = null;
         Run.Scene(1, 0, () =>
@@ -92,7 +92,7 @@ public class EffectsTests
     }
 
     [Fact]
-    public void J24_EmissionCurveAnimation_InShrinksWhileEmissionRisesAndOutGrowsWhileItFalls()
+    public void EmissionCurveAnimation_InShrinksWhileEmissionRisesAndOutGrowsWhileItFalls()
     {
         Run.Scene(1, 0, () =>
         {
@@ -117,7 +117,7 @@ public class EffectsTests
     }
 
     [Fact]
-    public void J24_ParticleBehaviour_EmitsMaxParticlesWithNoZVelocity()
+    public void ParticleBehaviour_EmitsMaxParticlesWithNoZVelocity()
     {
         Run.Scene(1, 0, () =>
         {
@@ -134,7 +134,7 @@ public class EffectsTests
     }
 
     [Fact]
-    public void J25_SpriteFadeOut_FadesByVelocidadeThenHidesAndTurnsWhite()
+    public void SpriteFadeOut_FadesByVelocidadeThenHidesAndTurnsWhite()
     {
         Run.Scene(1, 0, () =>
         {
@@ -151,7 +151,7 @@ public class EffectsTests
     }
 
     [Fact]
-    public void J25_GUITextureFollow_FollowsItsTargetOnOneAxis()
+    public void GUITextureFollow_FollowsItsTargetOnOneAxis()
     {
         Run.Scene(1, 0, () =>
         {
@@ -176,7 +176,7 @@ public class EffectsTests
     }
 
     [Fact]
-    public void J25_SplitMesh_OneBodyPerTriangleAndTheOriginalGoesAfter08s()
+    public void SplitMesh_OneBodyPerTriangleAndTheOriginalGoesAfter08s()
     {
         Run.Scene(1, 0, () =>
         {
@@ -199,7 +199,7 @@ public class EffectsTests
     }
 
     [Fact]
-    public void J25_AnimationEvents_SpawnAudioAndDebugLines()
+    public void AnimationEvents_SpawnAudioAndDebugLines()
     {
         Run.Scene(1, 0, () =>
         {

@@ -19,7 +19,7 @@ public class ServerTests : IDisposable
     }
 
     [Fact]
-    public void J1_PasswordGate()
+    public void PasswordGate()
     {
         var r = new Run(0, port).Do("type InputField wrong", "call Button CheckAccess", "frames 1");
         Assert.Equal("Wrong password. Please try again", Run.Get<UnityEngine.UI.Text>("Placeholder").text);
@@ -38,7 +38,7 @@ public class ServerTests : IDisposable
     }
 
     [Fact]
-    public void J2_MainMenu_UserIdThenAKeyFadesIntoTheTutorial()
+    public void MainMenu_UserIdThenAKeyFadesIntoTheTutorial()
     {
         var r = new Run(1, port).Do("frames 1");
         Assert.Matches("^[0-9a-f]{32}$", PlayerPrefs.GetString("userid"));
@@ -57,7 +57,7 @@ public class ServerTests : IDisposable
     }
 
     [Fact]
-    public void J11_PlaytestUpload_OneLineWithTheStageFieldsThenCountersReset()
+    public void PlaytestUpload_OneLineWithTheStageFieldsThenCountersReset()
     {
         var r = new Run(3, port).Do("wait 2.2", "mouse 461 160", "frames 20", "click 0", "frames 1", "axis Horizontal_Depricated 1");
         PlayerPrefs.SetString("userid", "player7");

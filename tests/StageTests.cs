@@ -23,7 +23,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J3_InputDevice_JoystickThenKeyboard()
+    public void InputDevice_JoystickThenKeyboard()
     {
         var r = Play().Do("joysticks XBOX 360 Pad", "press joystick 1 button 1", "frames 1");
         Assert.Equal(2, PlayerPrefs.GetInt("Device"));
@@ -45,7 +45,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J4_StageStart_FadeAndSoulGrowthThenPlayButtonsFromJoysticksPhraseHiddenAfterDeath()
+    public void StageStart_FadeAndSoulGrowthThenPlayButtonsFromJoysticksPhraseHiddenAfterDeath()
     {
         var r = new Run(3).Do("frames 89");
         Assert.Equal(0, P.transition);
@@ -63,7 +63,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J5_SpiritMovement_FollowsTheMouseInsideTheScreenWithParallaxAndCursor()
+    public void SpiritMovement_FollowsTheMouseInsideTheScreenWithParallaxAndCursor()
     {
         var r = new Run(3).Do("mouse 100 100", "frames 3");
         Assert.Equal(new Vector3(512, 288, 0), Input.mousePosition);
@@ -83,7 +83,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J6_PossessAndLeave_SwapsTexturesMassAndParticles()
+    public void PossessAndLeave_SwapsTexturesMassAndParticles()
     {
         var r = Possess(Play().Do("mouse 700 400", "frames 20", "click 0", "frames 1"));
         var box = Caixa.GetComponent<Renderer>().materials[0];
@@ -110,7 +110,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J7_MoveAndJump_OnlyFromTheGroundAndLandingEndsTheJump()
+    public void MoveAndJump_OnlyFromTheGroundAndLandingEndsTheJump()
     {
         var r = Possess(Play()).Do("axis Horizontal_Depricated -1", "wait 1", "axis Horizontal_Depricated 0");
         Assert.True(Caixa.position.x < 48.5f);
@@ -127,7 +127,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J8_Death_OnWallPixelsShrinksTheSoulAndReloads()
+    public void Death_OnWallPixelsShrinksTheSoulAndReloads()
     {
         var r = Play().Do("mouse 500 560", "frames 10");
         Assert.Equal(6, P.transition);
@@ -160,7 +160,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J9_FinishTheLastStage_VortexEndScreenThenMenu()
+    public void FinishTheLastStage_VortexEndScreenThenMenu()
     {
         var r = Possess(Play()).Do("axis Horizontal_Depricated 1");
         Until(() => P.transition == 3, 600);
@@ -180,7 +180,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J10_QuitAStage_EscapeFadesWhiteToTheMenu()
+    public void QuitAStage_EscapeFadesWhiteToTheMenu()
     {
         var r = new Run(2).Do("wait 2.2", "press escape", "frames 1");
         Assert.Equal(1, PlayerPrefs.GetInt("fIN"));
@@ -197,7 +197,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J12_Tutorial_GuideThenPromptsThenTheNextStage()
+    public void Tutorial_GuideThenPromptsThenTheNextStage()
     {
         var r = new Run(2).Do("wait 2.2");
         Assert.Equal(Caixa, PERSONAGEM.tutoTarget);
@@ -230,7 +230,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J13_PhoneControls_TapPossessesAndButtonsMoveAndJump()
+    public void PhoneControls_TapPossessesAndButtonsMoveAndJump()
     {
         var r = new Run(3).Do("platform Android", "scene 3");
         // A phone has no desktop cursor: the game leaves it where it is.
@@ -256,7 +256,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J14_PushedOutOfTheBoxAndSkipStage()
+    public void PushedOutOfTheBoxAndSkipStage()
     {
         var r = Possess(Play()).Do("call PERSONAGEM ExpulsoCaixa \"CAIXA 2\"");
         Assert.Equal(Caixa, PERSONAGEM.target);
@@ -281,7 +281,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J16_SceneButtons_ResetBackwardForward()
+    public void SceneButtons_ResetBackwardForward()
     {
         var r = Play().Do("call Canvas Forward", "frames 1");
         Assert.Equal(1, Loads(r, "3 Stage"));
@@ -294,7 +294,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J17_LinkButtons_OpenTheirUrlInAnyCase()
+    public void LinkButtons_OpenTheirUrlInAnyCase()
     {
         var r = new Run(1).Do("call ButtonsContent OnMousePress FeedBack", "call ButtonsContent OnMousePress HOTSITE", "call ButtonsContent OnMousePress other");
         Assert.Equal(new[] { "OpenURL https://feedback.example/messages", "OpenURL https://www.studio.example/in" },
@@ -305,7 +305,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J19_TitleDemoSoul_PossessesPushesJumpsAndLeavesABox()
+    public void TitleDemoSoul_PossessesPushesJumpsAndLeavesABox()
     {
         // A second visit to the menu finds all the colours free again.
         new Run(1).Do("wait 0.2", "scene 1", "wait 0.2");
@@ -339,7 +339,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J20_BackgroundSlideshow_NumericOrderCrossFaded()
+    public void BackgroundSlideshow_NumericOrderCrossFaded()
     {
         // The menu reached 3 s after the start shows its first image for the full time.
         new Run(0).Do("wait 3", "scene 1");
@@ -354,7 +354,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J21_VideoBackground_HiddenThenFadesInWithAudioAndRemovedOnPhones()
+    public void VideoBackground_HiddenThenFadesInWithAudioAndRemovedOnPhones()
     {
         var r = new Run(1).Do("wait 1.9");
         var video = Run.Get<Renderer>("Video").materials[0];
@@ -367,7 +367,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J22_HoverTile_BobsSpinsWhilePossessedAndFadesItsSoundOnDestroy()
+    public void HoverTile_BobsSpinsWhilePossessedAndFadesItsSoundOnDestroy()
     {
         var r = Play();
         var tile = GameObject.Find("Tile");
